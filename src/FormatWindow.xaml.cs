@@ -20,6 +20,9 @@ namespace RecoveRx
         {
             InitializeComponent();
             parent = window;
+
+            Language language = new Language();
+            FormatInfoTextBox.Text = language.For_fastInfo + "\n\n" + language.For_completeInfo;
         }
 
         private void MetroWindow_Loaded_1(object sender, RoutedEventArgs e)

@@ -15,6 +15,11 @@ namespace RecoveRx {
         public string Main_recovery;
         public string Main_format;
         public string Main_lockSD;
+        public string Main_appname;
+        public string Main_version;
+        public string Main_copyright1;
+        public string Main_copyright2;
+        public string Main_close;
 
         public string Rec_result;
         public string Rec_start;
@@ -42,6 +47,8 @@ namespace RecoveRx {
         public string Rec_elapTime;
         public string Rec_estiTime;
         public string Rec_savePath;
+        public string Rec_browse;
+        public string Rec_fileTypes;
 
         public string For_title;
         public string For_selectDisk;
@@ -55,6 +62,8 @@ namespace RecoveRx {
         public string For_opt;
         public string For_com;
         public string For_format;
+        public string For_fastInfo;
+        public string For_completeInfo;
 
         public string Lock_cardIn;
         public string Lock_blockCF;
@@ -72,6 +81,7 @@ namespace RecoveRx {
         public string Lock_PWLimit;
         public string Lock_PW;
         public string Lock_ComPW;
+        public string Lock_unlock;
 
         //建構子
         public Language() {
@@ -84,6 +94,11 @@ namespace RecoveRx {
             Main_recovery = Resources.language.Resources.recover;
             Main_format = RecoveRx.Resources.language.Resources.Format;
             Main_lockSD = Resources.language.Resources.sd_lock;
+            Main_appname = Resources.language.Resources.appname;
+            Main_version = Resources.language.Resources.Version;
+            Main_copyright1 = Resources.language.Resources.copyright_text1;
+            Main_copyright2 = Resources.language.Resources.copyright_text2;
+            Main_close = Resources.language.Resources.close;
 
             Rec_result = Resources.language.Resources.recovery_result;
             Rec_start = RecoveRx.Resources.language.Resources.Start;
@@ -111,6 +126,8 @@ namespace RecoveRx {
             Rec_elapTime = Resources.language.Resources.elapsed_time;
             Rec_estiTime = Resources.language.Resources.estimated_time_left;
             Rec_savePath = Resources.language.Resources.saved_path;
+            Rec_browse = Resources.language.Resources.choose;
+            Rec_fileTypes = Resources.language.Resources.recovery_file_types;
             
             // For_title and For_format both read the same Format resource, so renaming one entry
             // on screen means adding a separate resource rather than editing this one.
@@ -128,6 +145,8 @@ namespace RecoveRx {
             For_opt = Resources.language.Resources.Fast_Format;
             For_com = Resources.language.Resources.complete_format;
             For_format = Resources.language.Resources.Format;
+            For_fastInfo = Resources.language.Resources.Fast_Format_Info;
+            For_completeInfo = Resources.language.Resources.Complete_Format_Info;
 
             Lock_cardIn = Resources.language.Resources.msg_insert_memory_card;
             Lock_blockCF = Resources.language.Resources.msg_CF_not_support_security_feature;
@@ -149,6 +168,7 @@ namespace RecoveRx {
             Lock_PWLimit = Resources.language.Resources.msg_alphabetic_only;
             Lock_PW = Resources.language.Resources.Password;
             Lock_ComPW = Resources.language.Resources.confirm_password;
+            Lock_unlock = Resources.language.Resources.unlock;
         }
     }
 }

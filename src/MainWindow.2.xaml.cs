@@ -1,8 +1,12 @@
+using System;
 using System.Windows;
+using System.Windows.Controls;
 using System.Windows.Threading;
 using System.ComponentModel;
 using System.IO;
 using System.Management;
+using TestDisk;
+using ATA;
 
 using MessageBox = System.Windows.MessageBox;
 
@@ -365,6 +369,116 @@ namespace RecoveRx
                 }
             }
         }
+
+        /// <summary>
+        /// Only the TabControl's own event switches tabs: the lists inside the tabs raise
+        /// SelectionChanged too, and it bubbles up to here.
+        /// </summary>
+        private void MainTabControl_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            if (e.OriginalSource == MainTabControl)
+            {
+                TabIndex = MainTabControl.SelectedIndex;
+                StartTabWork();
+            }
+        }
+
+        /// <summary>
+        /// The first tab is selected while InitializeComponent runs, before the workers are set
+        /// up, so its work starts once the window has loaded.
+        /// </summary>
+        private void MetroWindow_Loaded(object sender, RoutedEventArgs e)
+        {
+            StartTabWork();
+        }
+
+        /// <summary>
+        /// Starts the work of the tab shown, with the timers it needs, the way OnWMIEvent does
+        /// for a device event.
+        /// </summary>
+        private void StartTabWork()
+        {
+            if (!IsLoaded)
+            {
+                return;
+            }
+
+            if (TabIndex == 0)
+            {
+                diskLabelTimer.Stop();
+                dispatcherTimer.Stop();
+                if (!Recovery_Scan_Worker.IsBusy)
+                {
+                    Recovery_Scan_Worker.RunWorkerAsync();
+                }
+            }
+            else if (TabIndex == 1)
+            {
+                dispatcherTimer.Stop();
+                diskLabelTimer.Start();
+                GetUSBStorage();
+            }
+            else if (TabIndex == 2)
+            {
+                diskLabelTimer.Stop();
+                dispatcherTimer.Start();
+                if (!CardLock_Scan_Worker.IsBusy)
+                {
+                    CardLock_Scan_Worker.RunWorkerAsync();
+                }
+            }
+        }
+
+        /// <summary>
+        /// Lists the USB disks that have drive letters, one entry each, named by its letters
+        /// joined by ",".
+        /// </summary>
+        private void GetUSBStorage()
+        {
+            USBVolumeList.Clear();
+            DiskComboBox.Items.Clear();
+            ManagementObjectSearcher searcher = new ManagementObjectSearcher("SELECT * FROM Win32_DiskDrive WHERE InterfaceType = 'USB'");
+            foreach (ManagementObject drive in searcher.Get())
+            {
+                VolumeInfo volume = new VolumeInfo();
+                volume.size = Convert.ToUInt64(drive["Size"]);
+                foreach (ManagementObject logicalDisk in LogicalDisks(drive))
+                {
+                    volume.letters.Add((string)logicalDisk["DeviceID"]);
+                    volume.label = (string)logicalDisk["VolumeName"];
+                    volume.fileSystem = (string)logicalDisk["FileSystem"];
+                }
+                if (volume.letters.Count > 0)
+                {
+                    USBVolumeList.Add(volume);
+                    DiskComboBox.Items.Add(string.Join(",", volume.letters));
+                }
+            }
+        }
+
+        /// <summary>
+        /// The logical disks of a disk drive or of a partition, through their WMI associations.
+        /// </summary>
+        private static System.Collections.Generic.IEnumerable<ManagementObject> LogicalDisks(ManagementObject diskOrPartition)
+        {
+            if (diskOrPartition.ClassPath.ClassName == "Win32_DiskDrive")
+            {
+                foreach (ManagementObject partition in diskOrPartition.GetRelated("Win32_DiskPartition"))
+                {
+                    foreach (ManagementObject logicalDisk in LogicalDisks(partition))
+                    {
+                        yield return logicalDisk;
+                    }
+                }
+            }
+            else
+            {
+                foreach (ManagementObject logicalDisk in diskOrPartition.GetRelated("Win32_LogicalDisk"))
+                {
+                    yield return logicalDisk;
+                }
+            }
+        }
         #endregion
 
         #region < Recovery Scan Worker >
@@ -409,6 +523,57 @@ namespace RecoveRx
                 return null;
             }), null);
             
+        }
+
+        /// <summary>
+        /// Fills DiskList and PartitionList with this machine's disks and their partitions.
+        /// </summary>
+        private void ScanDisk()
+        {
+            DiskList.Clear();
+            PartitionList.Clear();
+            ManagementObjectSearcher searcher = new ManagementObjectSearcher("SELECT * FROM Win32_DiskDrive");
+            foreach (ManagementObject drive in searcher.Get())
+            {
+                disk_t disk = new disk_t();
+                disk.device = (string)drive["DeviceID"];
+                disk.model = (string)drive["Model"];
+                disk.size = Convert.ToInt64(drive["Size"]);
+                DiskList.Add(disk);
+                foreach (ManagementObject diskPartition in drive.GetRelated("Win32_DiskPartition"))
+                {
+                    partition_t partition = new partition_t();
+                    partition.disk = disk;
+                    // WMI counts the partitions of a disk from 0, PhotoRec from 1.
+                    partition.number = Convert.ToInt32(diskPartition["Index"]) + 1;
+                    partition.size = Convert.ToInt64(diskPartition["Size"]);
+                    partition.fsname = "";
+                    partition.letter = "";
+                    foreach (ManagementObject logicalDisk in LogicalDisks(diskPartition))
+                    {
+                        partition.letter = (string)logicalDisk["DeviceID"];
+                        partition.fsname = (string)logicalDisk["VolumeName"] ?? "";
+                    }
+                    PartitionList.Add(partition);
+                }
+            }
+        }
+
+        /// <summary>
+        /// One item a partition. The scan worker may have been started from the WMI thread, so
+        /// the list is filled on the UI thread.
+        /// </summary>
+        private void AddDiskToDiskListView()
+        {
+            base.Dispatcher.Invoke(DispatcherPriority.Background,
+            new DispatcherOperationCallback(delegate
+            {
+                foreach (partition_t partition in PartitionList)
+                {
+                    DiskListView.Items.Add(new DiskListItem(partition));
+                }
+                return null;
+            }), null);
         }
         #endregion
 
@@ -472,6 +637,97 @@ namespace RecoveRx
             }
 
         }
+
+        /// <summary>
+        /// Enables or disables the format tab's inputs and the other two tabs.
+        /// </summary>
+        private void FormatUISetting(bool enable)
+        {
+            DiskComboBox.IsEnabled = enable;
+            Grid2.IsEnabled = enable;
+            Grid3.IsEnabled = enable;
+            Grid4.IsEnabled = enable;
+            formatButton.IsEnabled = enable;
+            RecoverTabItem.IsEnabled = enable;
+            CardLockTabItem.IsEnabled = enable;
+        }
+
+        /// <summary>
+        /// Formats each drive letter of disk ("E:" or "E:,F:") with label. Runs on FormatWorker
+        /// and returns true when every letter formatted.
+        /// </summary>
+        private bool FormatMain(string disk, string label)
+        {
+            string[] letters = disk.Split(',');
+            bool bResult = true;
+            DispatcherTimer timer = formatCardType == StoreJet ? StoreJetFormatTimer : formatCardType == JDG_CARD ? jdgFormatTimer : null;
+
+            for (int i = 0; i < letters.Length; i++)
+            {
+                char letter = letters[i][0];
+                DiskPathCheck = letter.ToString();
+                int ret = -1;
+
+                if (isCompleteFormat || !IsWriteProtected(letter))
+                {
+                    if (timer != null)
+                    {
+                        base.Dispatcher.Invoke(new Action(timer.Start));
+                    }
+                    ret = isCompleteFormat ? (DiskSizeinGB <= 32 ? CFormatatDLL.Format_FAT32(letter, label) : CFormatatDLL.Format_ExtFAT(letter, label))
+                                           : FormatCard(letter, label);
+                    if (timer != null)
+                    {
+                        base.Dispatcher.Invoke(new Action(timer.Stop));
+                    }
+                }
+
+                bResult &= ret == 0;
+                FormatWorker.ReportProgress((i + 1) * 100 / letters.Length);
+            }
+            return bResult;
+        }
+
+        /// <summary>
+        /// The optimized format of the card type chosen. 0 is success.
+        /// </summary>
+        private int FormatCard(char letter, string label)
+        {
+            switch (formatCardType)
+            {
+                case SD_CARD:
+                    return CFormatatDLL.Format_SD(letter, label);
+                case CF_CARD:
+                    return CFormatatDLL.Format_CF(letter, label);
+                case MMC_CARD:
+                    return CFormatatDLL.Format_MMC(letter, label);
+                case StoreJet:
+                    IntPtr pDisk = IntPtr.Zero;
+                    int ret = CFormatatDLL.OpenDisk(letter, ref pDisk);
+                    if (ret == 0)
+                    {
+                        ret = CFormatatDLL.FAT32(pDisk, label);
+                        CFormatatDLL.CloseDisk(pDisk);
+                    }
+                    return ret;
+                default:
+                    return -1;
+            }
+        }
+
+        private bool IsWriteProtected(char letter)
+        {
+            IntPtr hDevice = ATAClass.CreateFile(@"\\.\" + letter + ":",
+                                                 ATAClass.EFileAccess.GenericRead | ATAClass.EFileAccess.GenericWrite,
+                                                 ATAClass.EFileShare.Read | ATAClass.EFileShare.Write,
+                                                 IntPtr.Zero,
+                                                 ATAClass.ECreationDisposition.OpenExisting,
+                                                 0,
+                                                 IntPtr.Zero);
+            bool bProtected = CFormatatDLL.CheckIsWriteProtect(hDevice);
+            ATAClass.CloseHandle(hDevice);
+            return bProtected;
+        }
         #endregion
 
         #region < File Recovery Worker >
@@ -496,8 +752,17 @@ namespace RecoveRx
             TestDisk.bForceStopRecovery = false;
         }
 
+        /// <summary>
+        /// A recovery that ended by itself, not through Stop, shows the results page just as Stop
+        /// does, and leaves the stop flag cleared for the next recovery.
+        /// </summary>
         private void RecoveryWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
+            if (!RecoveryWorker.CancellationPending)
+            {
+                RecoveryStop();
+                TestDisk.bForceStopRecovery = false;
+            }
         }
         #endregion
 

@@ -349,6 +349,68 @@ namespace RecoveRx
                 RecoveryStop();
         }
 
+        /// <summary>
+        /// One byte a file type, in the order of RecoveryOption.all: 1 when it is checked.
+        /// </summary>
+        private void SetOption(ref byte[] option)
+        {
+            int i = 0;
+            foreach (RecoveryOption.CheckBoxItem[] category in recoveryOption.all)
+            {
+                foreach (RecoveryOption.CheckBoxItem item in category)
+                {
+                    option[i++] = (byte)(item.IsChecked ? 1 : 0);
+                }
+            }
+        }
+
+        /// <summary>
+        /// False when the save path lies on the partition being recovered.
+        /// </summary>
+        private bool CheckSavePath()
+        {
+            string root = Path.GetPathRoot(Path.GetFullPath(savePathTextBox.Text)).TrimEnd('\\');
+            return !string.Equals(root, currentPartition.letter, StringComparison.OrdinalIgnoreCase);
+        }
+
+        /// <summary>
+        /// "start" notes the files already under the save path; "end" counts the files the
+        /// recovery added under recoveryDirectory, by extension and by category, and lists them.
+        /// </summary>
+        private void CalculateRecoveryFiles(string step)
+        {
+            if (step == "start")
+            {
+                recoveryDirectoryPreArray = Directory.GetFiles(savePathTextBox.Text + "\\", "*", SearchOption.AllDirectories).ToList();
+                return;
+            }
+
+            recoveryDirectoryArray = Directory.GetFiles(recoveryDirectory, "*", SearchOption.AllDirectories).Except(recoveryDirectoryPreArray).ToList();
+            CalculateRecoveryResult = new int[recoveryOption.all.Length];
+            foreach (string file in recoveryDirectoryArray)
+            {
+                // PhotoRec writes its report beside the files it recovers.
+                if (Path.GetFileName(file) == "report.xml")
+                {
+                    continue;
+                }
+                string extension = Path.GetExtension(file).TrimStart('.').ToLower();
+                int count;
+                RecoveryFiles.TryGetValue(extension, out count);
+                RecoveryFiles[extension] = count + 1;
+
+                // A type that no category names is counted with the others.
+                int category = Array.FindIndex(recoveryOption.all, items => items.Any(item => item.name.ToLower() == extension));
+                CalculateRecoveryResult[category < 0 ? recoveryOption.all.Length - 1 : category]++;
+            }
+
+            recoveredListBox.Items.Clear();
+            foreach (KeyValuePair<string, int> type in RecoveryFiles)
+            {
+                recoveredListBox.Items.Add(type.Key + ": " + type.Value);
+            }
+        }
+
         private void RecoveryStop()
         {
             Language language = new Language();
@@ -397,7 +459,7 @@ namespace RecoveRx
 
         private void formatButton_Click(object sender, RoutedEventArgs e)
         {
-            if (System.Windows.MessageBoxResult.No == System.Windows.MessageBox.Show(Resources.language.Resources.msg_format_confirm, Resources.language.Resources.Warning, System.Windows.MessageBoxButton.YesNo, System.Windows.MessageBoxImage.Exclamation))
+            if (System.Windows.MessageBoxResult.No == System.Windows.MessageBox.Show(RecoveRx.Resources.language.Resources.msg_format_confirm, RecoveRx.Resources.language.Resources.Warning, System.Windows.MessageBoxButton.YesNo, System.Windows.MessageBoxImage.Exclamation))
             {
                 return;
             }
@@ -461,6 +523,34 @@ namespace RecoveRx
             FormatWorker.RunWorkerAsync(args_format);
         }
 
+        /// <summary>
+        /// Shows the size and file system of the disk picked, then the card type, label and
+        /// format choices.
+        /// </summary>
+        private void DiskComboBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            e.Handled = true;
+            if (DiskComboBox.SelectedIndex < 0)
+            {
+                return;
+            }
+
+            VolumeInfo volume = USBVolumeList[DiskComboBox.SelectedIndex];
+            DiskSizeinGB = volume.size / 1073741824;
+            diskSizeLabel.Content = (volume.size / 1073741824.0).ToString("F1") + " GB";
+            FSLabel.Content = volume.fileSystem;
+            sizeLabel.Visibility = Visibility.Visible;
+            FSLabel.Visibility = Visibility.Visible;
+            Grid2.Visibility = Visibility.Visible;
+            Grid3.Visibility = Visibility.Visible;
+            Grid4.Visibility = Visibility.Visible;
+            formatButton.Visibility = Visibility.Visible;
+            Grid2.IsEnabled = true;
+            Grid3.IsEnabled = true;
+            Grid4.IsEnabled = true;
+            formatButton.IsEnabled = true;
+        }
+
         private void volumnLabelTextBox_PreviewKeyDown(object sender, KeyEventArgs e)
         {
             // Deletion and caret-movement keys are always let through, so a label already at the
@@ -518,6 +608,13 @@ namespace RecoveRx
         {
             // The selection event is marked handled so it does not bubble to parent controls.
             e.Handled = true;
+            DiskListItem item = DiskListView.SelectedItem as DiskListItem;
+            if (item != null)
+            {
+                currentPartition = item.Partition;
+                currentDisk = item.Partition.disk;
+                NextButton.IsEnabled = true;
+            }
             return;
         }
 

@@ -7,10 +7,6 @@ using System.Windows.Interop;
 using System.Windows.Threading;
 using System.Management.Instrumentation;
 using System.Windows.Forms;
-using NOX;
-using NOX.APIs.MARVEL;
-using NOX.Implementation;
-using RecoveRx.Properties;
 using System.Runtime.Remoting;
 using System.Runtime.ExceptionServices;
 using Application = System.Windows.Application;
@@ -675,6 +671,30 @@ namespace RecoveRx
                         return null;
                     }
                 , null);
+        }
+
+        /// <summary>
+        /// Handles the unlock button. With a password of 8 to 32 characters the card is asked to
+        /// clear its lock; an unlocked card then shows the lock screen, otherwise the error. The
+        /// password box is emptied either way.
+        /// </summary>
+        private void UnlockButton_Click(object sender, RoutedEventArgs e)
+        {
+            Language lang = new Language();
+            if (passwordTextBox.Text.Length >= 8 && passwordTextBox.Text.Length <= 32)
+            {
+                if (CardLock.SetPwdToResetDevice(ref cardInfo, passwordTextBox.Text) == (int)SwitchLock.swlUnlock)
+                {
+                    ShowUnlockedCard();
+                }
+                else
+                {
+                    messageLabel.Content = lang.Lock_unlockErr;
+                    SDLockImage.Visibility = Visibility.Hidden;
+                    ErrorImage.Visibility = Visibility.Visible;
+                }
+            }
+            passwordTextBox.Text = "";
         }
         #endregion
     }

@@ -548,6 +548,32 @@ namespace RecoveRx
         }
         
         /// <summary>
+        /// Seconds as "hh:mm:ss".
+        /// </summary>
+        private string FormatTime(int seconds)
+        {
+            return string.Format("{0:00}:{1:00}:{2:00}", seconds / 3600, seconds / 60 % 60, seconds % 60);
+        }
+
+        /// <summary>
+        /// Counts down while a JDG card is formatted.
+        /// </summary>
+        private void jdgFormatTimer_Tick(object sender, EventArgs e)
+        {
+            jdgTimerCount--;
+            format_estimateTimeLabel.Content = FormatTime(jdgTimerCount);
+        }
+
+        /// <summary>
+        /// Counts up while a StoreJet disk is formatted.
+        /// </summary>
+        private void StoreJetFormatTimer_Tick(object sender, EventArgs e)
+        {
+            StoreJetTimerCount++;
+            format_estimateTimeLabel.Content = FormatTime(StoreJetTimerCount);
+        }
+
+        /// <summary>
         /// Opens the format help modally, owned by this window.
         /// </summary>
         private void FastFormatHelpIcon_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)

@@ -181,6 +181,7 @@ namespace RecoveRx
             recoveryOption.LoadDefault();
 
             RecoveryWorker.DoWork += new DoWorkEventHandler(RecoveryWorker_DoWork);
+            RecoveryWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(RecoveryWorker_RunWorkerCompleted);
             // Only RecoveryWorker and CardLock_Scan_Worker accept CancelAsync. Calling it on the
             // other two would throw.
             RecoveryWorker.WorkerSupportsCancellation = true;
@@ -253,12 +254,18 @@ namespace RecoveRx
             FormatTabItem.Header = language.Main_format;
             CardLockTabItem.Header = language.Main_lockSD;
             ExitButton.Content = language.Rec_exit;
+            AboutButton.Content = language.Main_about;
+            NextButton.Content = language.Rec_next;
+            PreviousButton.Content = language.Rec_back;
 
             // Step 1 + 2
             TitleLabel.Content = language.Rec_step1Msg;
             step3_message_Label.Content = language.Rec_savePathMsg;
+            browseButton.Content = language.Rec_browse;
 
             // Step 2
+            defaultDialog.Content = language.Rec_selectDefault;
+            advancedDialog.Content = language.Rec_fileTypes;
             selectAllButton.Content = language.Rec_selectAll;
             clearAllButton.Content = language.Rec_clearAll;
             defaultButton.Content = language.Rec_selectDefault;
@@ -283,6 +290,8 @@ namespace RecoveRx
             // Lock
             passwordLabel.Content = language.Lock_PW;
             ConfirmPasswordLabel.Content = language.Lock_ComPW;
+            LockButton.Content = language.Main_lockSD;
+            UnlockButton.Content = language.Lock_unlock;
 
         }
 

@@ -190,44 +190,7 @@ namespace RecoveRx
                         }
                         else if (SwithLock == (int)SwitchLock.swlUnlock)
                         {
-                            // message prompt
-                            Dispatcher.Invoke(DispatcherPriority.Background, new Action(delegate() { messageLabel.Content = language.Lock_PW2Lock; }));
-
-                            //Check SD card state
-                            Dispatcher.Invoke(DispatcherPriority.Background, new Action(delegate() { SDImage.Visibility = Visibility.Hidden; }));
-                            // An unlocked card shows only the unlock image.
-                            Dispatcher.Invoke(DispatcherPriority.Background, new Action(delegate() { SDLockImage.Visibility = Visibility.Hidden; }));
-                            Dispatcher.Invoke(DispatcherPriority.Background, new Action(delegate() { SDUnlockImage.Visibility = Visibility.Visible; }));
-                            Dispatcher.Invoke(DispatcherPriority.Background, new Action(delegate() { ErrorImage.Visibility = Visibility.Hidden; }));
-
-                            // Check RDF8 state
-                            Dispatcher.Invoke(DispatcherPriority.Background, new Action(delegate() { RDF8Image.Visibility = Visibility.Hidden; }));
-
-                            // Display button is lock
-                            Dispatcher.Invoke(DispatcherPriority.Background, new Action(delegate() { LockButton.Visibility = Visibility.Visible; }));
-                            // The lock button is visible but disabled, the same as the unlock
-                            // button in the locked case.
-                            Dispatcher.Invoke(DispatcherPriority.Background, new Action(delegate() { UnlockButton.Visibility = Visibility.Hidden; }));
-
-                            // Nothing in this handler enables the buttons. Both stay disabled
-                            // after this step.
-                            Dispatcher.Invoke(DispatcherPriority.Background, new Action(delegate() { LockButton.IsEnabled = false; }));
-                            Dispatcher.Invoke(DispatcherPriority.Background, new Action(delegate() { UnlockButton.IsEnabled = false; }));
-
-                            /****************************************************************/
-                            // Display parameter for set password
-                            Dispatcher.Invoke(DispatcherPriority.Background, new Action(delegate() { passwordLabel.Visibility = Visibility.Visible; }));
-                            // Locking sets a new password, so the confirm field is shown along
-                            // with the password field.
-                            Dispatcher.Invoke(DispatcherPriority.Background, new Action(delegate() { passwordTextBox.Visibility = Visibility.Visible; }));
-                            Dispatcher.Invoke(DispatcherPriority.Background, new Action(delegate() { ConfirmPasswordLabel.Visibility = Visibility.Visible; }));
-                            Dispatcher.Invoke(DispatcherPriority.Background, new Action(delegate() { ConfirmPasswordTextBox.Visibility = Visibility.Visible; }));
-
-                            // Earlier password feedback is cleared so the new lock attempt starts
-                            // with no result shown.
-                            Dispatcher.Invoke(DispatcherPriority.Background, new Action(delegate() { PassWordmessageLabel.Visibility = Visibility.Hidden; }));
-                            Dispatcher.Invoke(DispatcherPriority.Background, new Action(delegate() { PassWordOKImage.Visibility = Visibility.Hidden; }));
-                            /****************************************************************/
+                            ShowUnlockedCard();
                             return;
                         }
 
@@ -310,5 +273,50 @@ namespace RecoveRx
             }
         }
 
+        /// <summary>
+        /// The screen for an unlocked card: it asks for a password to lock it.
+        /// </summary>
+        private void ShowUnlockedCard()
+        {
+            Language language = new Language();
+            // message prompt
+            Dispatcher.Invoke(DispatcherPriority.Background, new Action(delegate() { messageLabel.Content = language.Lock_PW2Lock; }));
+
+            //Check SD card state
+            Dispatcher.Invoke(DispatcherPriority.Background, new Action(delegate() { SDImage.Visibility = Visibility.Hidden; }));
+            // An unlocked card shows only the unlock image.
+            Dispatcher.Invoke(DispatcherPriority.Background, new Action(delegate() { SDLockImage.Visibility = Visibility.Hidden; }));
+            Dispatcher.Invoke(DispatcherPriority.Background, new Action(delegate() { SDUnlockImage.Visibility = Visibility.Visible; }));
+            Dispatcher.Invoke(DispatcherPriority.Background, new Action(delegate() { ErrorImage.Visibility = Visibility.Hidden; }));
+
+            // Check RDF8 state
+            Dispatcher.Invoke(DispatcherPriority.Background, new Action(delegate() { RDF8Image.Visibility = Visibility.Hidden; }));
+
+            // Display button is lock
+            Dispatcher.Invoke(DispatcherPriority.Background, new Action(delegate() { LockButton.Visibility = Visibility.Visible; }));
+            // The lock button is visible but disabled, the same as the unlock
+            // button in the locked case.
+            Dispatcher.Invoke(DispatcherPriority.Background, new Action(delegate() { UnlockButton.Visibility = Visibility.Hidden; }));
+
+            // Nothing in this handler enables the buttons. Both stay disabled
+            // after this step.
+            Dispatcher.Invoke(DispatcherPriority.Background, new Action(delegate() { LockButton.IsEnabled = false; }));
+            Dispatcher.Invoke(DispatcherPriority.Background, new Action(delegate() { UnlockButton.IsEnabled = false; }));
+
+            /****************************************************************/
+            // Display parameter for set password
+            Dispatcher.Invoke(DispatcherPriority.Background, new Action(delegate() { passwordLabel.Visibility = Visibility.Visible; }));
+            // Locking sets a new password, so the confirm field is shown along
+            // with the password field.
+            Dispatcher.Invoke(DispatcherPriority.Background, new Action(delegate() { passwordTextBox.Visibility = Visibility.Visible; }));
+            Dispatcher.Invoke(DispatcherPriority.Background, new Action(delegate() { ConfirmPasswordLabel.Visibility = Visibility.Visible; }));
+            Dispatcher.Invoke(DispatcherPriority.Background, new Action(delegate() { ConfirmPasswordTextBox.Visibility = Visibility.Visible; }));
+
+            // Earlier password feedback is cleared so the new lock attempt starts
+            // with no result shown.
+            Dispatcher.Invoke(DispatcherPriority.Background, new Action(delegate() { PassWordmessageLabel.Visibility = Visibility.Hidden; }));
+            Dispatcher.Invoke(DispatcherPriority.Background, new Action(delegate() { PassWordOKImage.Visibility = Visibility.Hidden; }));
+            /****************************************************************/
+        }
     }
 }
