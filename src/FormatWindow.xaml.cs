@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
-using MahApps.Metro;
 using MahApps.Metro.Controls;
 
 namespace RecoveRx

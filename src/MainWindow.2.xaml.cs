@@ -372,21 +372,21 @@ namespace RecoveRx
 
         /// <summary>
         /// Only the TabControl's own event switches tabs: the lists inside the tabs raise
-        /// SelectionChanged too, and it bubbles up to here.
+        /// SelectionChanged too, and it bubbles up to here. The first tab is selected while
+        /// InitializeComponent runs, before the workers are set up, so its work waits for Loaded.
         /// </summary>
         private void MainTabControl_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             if (e.OriginalSource == MainTabControl)
             {
                 TabIndex = MainTabControl.SelectedIndex;
-                StartTabWork();
+                if (IsLoaded)
+                {
+                    StartTabWork();
+                }
             }
         }
 
-        /// <summary>
-        /// The first tab is selected while InitializeComponent runs, before the workers are set
-        /// up, so its work starts once the window has loaded.
-        /// </summary>
         private void MetroWindow_Loaded(object sender, RoutedEventArgs e)
         {
             StartTabWork();
@@ -394,15 +394,10 @@ namespace RecoveRx
 
         /// <summary>
         /// Starts the work of the tab shown, with the timers it needs, the way OnWMIEvent does
-        /// for a device event.
+        /// for a device event. A worker already busy is not started again.
         /// </summary>
         private void StartTabWork()
         {
-            if (!IsLoaded)
-            {
-                return;
-            }
-
             if (TabIndex == 0)
             {
                 diskLabelTimer.Stop();
@@ -442,40 +437,19 @@ namespace RecoveRx
             {
                 VolumeInfo volume = new VolumeInfo();
                 volume.size = Convert.ToUInt64(drive["Size"]);
-                foreach (ManagementObject logicalDisk in LogicalDisks(drive))
+                foreach (ManagementObject diskPartition in drive.GetRelated("Win32_DiskPartition"))
                 {
-                    volume.letters.Add((string)logicalDisk["DeviceID"]);
-                    volume.label = (string)logicalDisk["VolumeName"];
-                    volume.fileSystem = (string)logicalDisk["FileSystem"];
+                    foreach (ManagementObject logicalDisk in diskPartition.GetRelated("Win32_LogicalDisk"))
+                    {
+                        volume.letters.Add((string)logicalDisk["DeviceID"]);
+                        volume.label = (string)logicalDisk["VolumeName"];
+                        volume.fileSystem = (string)logicalDisk["FileSystem"];
+                    }
                 }
                 if (volume.letters.Count > 0)
                 {
                     USBVolumeList.Add(volume);
                     DiskComboBox.Items.Add(string.Join(",", volume.letters));
-                }
-            }
-        }
-
-        /// <summary>
-        /// The logical disks of a disk drive or of a partition, through their WMI associations.
-        /// </summary>
-        private static System.Collections.Generic.IEnumerable<ManagementObject> LogicalDisks(ManagementObject diskOrPartition)
-        {
-            if (diskOrPartition.ClassPath.ClassName == "Win32_DiskDrive")
-            {
-                foreach (ManagementObject partition in diskOrPartition.GetRelated("Win32_DiskPartition"))
-                {
-                    foreach (ManagementObject logicalDisk in LogicalDisks(partition))
-                    {
-                        yield return logicalDisk;
-                    }
-                }
-            }
-            else
-            {
-                foreach (ManagementObject logicalDisk in diskOrPartition.GetRelated("Win32_LogicalDisk"))
-                {
-                    yield return logicalDisk;
                 }
             }
         }
@@ -549,7 +523,7 @@ namespace RecoveRx
                     partition.size = Convert.ToInt64(diskPartition["Size"]);
                     partition.fsname = "";
                     partition.letter = "";
-                    foreach (ManagementObject logicalDisk in LogicalDisks(diskPartition))
+                    foreach (ManagementObject logicalDisk in diskPartition.GetRelated("Win32_LogicalDisk"))
                     {
                         partition.letter = (string)logicalDisk["DeviceID"];
                         partition.fsname = (string)logicalDisk["VolumeName"] ?? "";
@@ -715,6 +689,9 @@ namespace RecoveRx
             }
         }
 
+        /// <summary>
+        /// Opens the volume of letter and checks it with CheckIsWriteProtect.
+        /// </summary>
         private bool IsWriteProtected(char letter)
         {
             IntPtr hDevice = ATAClass.CreateFile(@"\\.\" + letter + ":",

@@ -15,7 +15,6 @@ using TestDisk;
 using System.Management;
 using System.Security.Principal;
 using RecoveRx;
-using MahApps.Metro;
 using MahApps.Metro.Controls;
 using RecoveRx.Resources;
 
@@ -545,10 +544,7 @@ namespace RecoveRx
             Grid3.Visibility = Visibility.Visible;
             Grid4.Visibility = Visibility.Visible;
             formatButton.Visibility = Visibility.Visible;
-            Grid2.IsEnabled = true;
-            Grid3.IsEnabled = true;
-            Grid4.IsEnabled = true;
-            formatButton.IsEnabled = true;
+            FormatUISetting(true);
         }
 
         private void volumnLabelTextBox_PreviewKeyDown(object sender, KeyEventArgs e)

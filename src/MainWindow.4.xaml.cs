@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Management;
-using MahApps.Metro;
 using MahApps.Metro.Controls;
 using System.Windows.Interop;
 using System.Windows.Threading;

@@ -250,6 +250,7 @@ namespace RecoveRx
             Language language = new Language();
 
             // Main
+            Title = language.Main_appname;
             RecoverTabItem.Header = language.Main_recovery;
             FormatTabItem.Header = language.Main_format;
             CardLockTabItem.Header = language.Main_lockSD;
