@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Threading;
 using RecoveRx;
 using TestDisk;
 using Xunit;
@@ -60,6 +61,31 @@ namespace RecoveRx.Tests
         public void SkipsAnUncheckedType()
         {
             Assert.Empty(Recover("jpg"));
+        }
+
+        [Fact]
+        public void StopEndsARunningRecovery()
+        {
+            Directory.CreateDirectory(root);
+            string imagePath = Path.Combine(root, "large.img");
+            // A sparse 64 GiB image: PhotoRec needs far longer than this test waits to read it.
+            using (FileStream stream = new FileStream(imagePath, FileMode.Create))
+            {
+                stream.SetLength(64L << 30);
+            }
+            string directory = Path.Combine(root, "out") + Path.DirectorySeparatorChar;
+            Directory.CreateDirectory(directory);
+            disk_t disk = new disk_t { device = imagePath, model = "image", size = 64L << 30 };
+            partition_t partition = new partition_t { disk = disk, number = 0, fsname = "", letter = "", size = disk.size };
+            byte[] option = new byte[37];
+            option[6] = 1;
+
+            Thread recovery = new Thread(() => RecoveRx.TestDisk.Recovery(disk, partition, directory, option));
+            recovery.Start();
+            Assert.False(recovery.Join(1000));
+
+            RecoveRx.TestDisk.stopRecovery();
+            Assert.True(recovery.Join(10000));
         }
 
         [Fact]
