@@ -67,6 +67,7 @@ namespace RecoveRx
         {
             // Stays 0 if WriteFile fails, so any failed write counts as protected.
             UInt32 nBytesWrite = 0;
+            UInt32 nBytesRead = 0;
 
             // A zero handle is reported as write-protected instead of being written to.
             if (hDevice == IntPtr.Zero)
@@ -75,10 +76,15 @@ namespace RecoveRx
                 return true;
             }
 
-            // One 512-byte sector of zeros is written over the start of the device, so this test
-            // overwrites sector 0.
+            // Sector 0 is read and the same 512 bytes are written back over it, so the test leaves
+            // the device as it was. A sector that cannot be read is not written.
             Byte[] bySectorBuffer1 = new Byte[0x200];
             ///Set the offset right at the start of  file 
+            DiskBench.SetFilePointerEx(hDevice, 0, IntPtr.Zero, DiskBench.EMoveMethod.File_Begin);
+            if (!DiskBench.ReadFile(hDevice, bySectorBuffer1, 512, out nBytesRead, IntPtr.Zero) || nBytesRead != 512)
+            {
+                return true;
+            }
             DiskBench.SetFilePointerEx(hDevice, 0, IntPtr.Zero, DiskBench.EMoveMethod.File_Begin);
             DiskBench.WriteFile(hDevice, bySectorBuffer1, 512, out nBytesWrite, IntPtr.Zero);
 
