@@ -275,11 +275,11 @@ namespace RecoveRx
                     }
                     else
                     {
-                        // The first bad character shows one warning, resets the label to the
-                        // default and stops. The reset text is exempt, so the warning does not
-                        // repeat on the next tick.
-                        System.Windows.MessageBox.Show(Language.For_labelErr, Language.Main_warning, MessageBoxButton.OK, MessageBoxImage.Warning);
+                        // The first bad character resets the label to the default, then shows one
+                        // warning and stops. The reset text is exempt, so the ticks that come while
+                        // the warning is open do not repeat it.
                         Dispatcher.Invoke(DispatcherPriority.Background, new Action(() => { volumnLabelTextBox.Text = "JetDrive Go"; }));
+                        System.Windows.MessageBox.Show(Language.For_labelErr, Language.Main_warning, MessageBoxButton.OK, MessageBoxImage.Warning);
                         return;
                     }
                 }
