@@ -183,9 +183,14 @@ namespace RecoveRx
                         if ((res[0] & 0x04) > 0)
                         {
                             // The lock-on result needs all three bits 0x01, 0x02 and 0x04; 0x01
-                            // and 0x02 set with 0x04 clear falls through to CARD_Leave.
+                            // and 0x02 set with 0x04 clear is a protected card that is unlocked.
                             cardInfo[0].lockState = CARD_LockOn;
                             return CARD_LockOn;
+                        }
+                        else
+                        {
+                            cardInfo[0].lockState = CARD_Unlock;
+                            return CARD_Unlock;
                         }
                     }
                     else
@@ -397,7 +402,7 @@ namespace RecoveRx
                 //T_Read_Sec = 0x1
                 cdb[11] = 1;
 
-                for (int i = 0; i < PWD.Length; i++)
+                for (int i = 0; i < PWDBytes.Length; i++)
                 {
                     DataBuffer[2 + i] = PWDBytes[i];
                 }
@@ -439,8 +444,8 @@ namespace RecoveRx
                 // password bytes.
                 DataBuffer[0] = 0x5;
 
-                DataBuffer[1] = (byte)PWD.Length;
-                for (int i = 0; i < PWD.Length; i++)
+                DataBuffer[1] = (byte)PWDBytes.Length;
+                for (int i = 0; i < PWDBytes.Length; i++)
                 {
                     DataBuffer[2 + i] = PWDBytes[i];
                 }
@@ -489,7 +494,7 @@ namespace RecoveRx
                 //T_Read_Sec = 0x1
                 cdb[11] = 1;
 
-                for (int i = 0; i < PWD.Length; i++)
+                for (int i = 0; i < PWDBytes.Length; i++)
                 {
                     DataBuffer[2 + i] = PWDBytes[i];
                 }
@@ -549,8 +554,8 @@ namespace RecoveRx
                 }
                 DataBuffer[0] |= 0x2;
 
-                DataBuffer[1] = (byte)PWD.Length;
-                for (int i = 0; i < PWD.Length; i++)
+                DataBuffer[1] = (byte)PWDBytes.Length;
+                for (int i = 0; i < PWDBytes.Length; i++)
                 {
                     DataBuffer[2 + i] = PWDBytes[i];
                 }
