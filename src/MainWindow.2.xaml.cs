@@ -571,7 +571,7 @@ namespace RecoveRx
             string[] cmdValue = new string[2];
             cmdValue = (string[])e.Argument;
             // FormatMain's result is unboxed as a bool in RunWorkerCompleted. If DoWork throws,
-            // reading e.Result there throws as well.
+            // e.Error is set there and the format counts as failed.
             e.Result = FormatMain((string)cmdValue[0], (string)cmdValue[1]);
         }
 
@@ -581,7 +581,7 @@ namespace RecoveRx
         /// </summary>
         private void FormatWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            bool bResult = (bool)e.Result;
+            bool bResult = e.Error == null && (bool)e.Result;
             Language language = new Language();
 
             if (bResult)
