@@ -720,12 +720,14 @@ namespace RecoveRx
             byte[] option = new byte[37];
             SetOption(ref option);
 
-            // A stop requested before the worker got here skips the recovery entirely. The flag is
-            // always cleared afterwards, so the next run starts unstopped.
+            // A stop requested before the worker got here skips the recovery entirely. A stopped
+            // run ends as cancelled, and the flag is always cleared afterwards, so the next run
+            // starts unstopped.
             if (TestDisk.bForceStopRecovery == false)
             {
                 TestDisk.Recovery(currentDisk, currentPartition, recoveryDirectory, option);
             }
+            e.Cancel = TestDisk.bForceStopRecovery;
             TestDisk.bForceStopRecovery = false;
         }
 
@@ -735,7 +737,7 @@ namespace RecoveRx
         /// </summary>
         private void RecoveryWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            if (!RecoveryWorker.CancellationPending)
+            if (!e.Cancelled)
             {
                 RecoveryStop();
                 TestDisk.bForceStopRecovery = false;

@@ -333,7 +333,15 @@ namespace RecoveRx
                 }
                 else if (TestDisk.bForceStopRecovery)
                 {
-
+                    // The stopped worker is still ending: this recovery starts as soon as it has.
+                    string directory = savePathTextBox.Text + "\\";
+                    RunWorkerCompletedEventHandler startWhenEnded = null;
+                    startWhenEnded = delegate
+                    {
+                        RecoveryWorker.RunWorkerCompleted -= startWhenEnded;
+                        RecoveryWorker.RunWorkerAsync(directory);
+                    };
+                    RecoveryWorker.RunWorkerCompleted += startWhenEnded;
                 }
                 else
                 {
