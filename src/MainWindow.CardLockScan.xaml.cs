@@ -94,7 +94,7 @@ namespace RecoveRx
                 if (CFcount <= 1)
                 {
                     // COMPACT card is only one
-                    if (cardInfo[0].state == 2 || cardInfo[0].physicalDrive != "" && cardInfo[0].physicalDrive != null)
+                    if (cardInfo[0].state == CARD_IN || cardInfo[0].physicalDrive != "" && cardInfo[0].physicalDrive != null)
                     {
                         // message prompt
                         Dispatcher.Invoke(DispatcherPriority.Background, new Action(delegate() { messageLabel.Content = language.Lock_blockCF; }));
@@ -129,9 +129,9 @@ namespace RecoveRx
                     }
                     // This is not an else of the slot-0 check. When slot 1 or slot 2 also matches,
                     // the SD screens set below replace the CF screen set above.
-                    if ((cardInfo[1].state == 2) ||
+                    if ((cardInfo[1].state == CARD_IN) ||
                              (cardInfo[1].physicalDrive != "" && cardInfo[1].physicalDrive != null) ||
-                             (cardInfo[2].state == 2) ||
+                             (cardInfo[2].state == CARD_IN) ||
                              (cardInfo[2].physicalDrive != "" && cardInfo[2].physicalDrive != null))
                     {
                         // card is SD card

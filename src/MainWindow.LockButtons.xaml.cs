@@ -41,25 +41,25 @@ namespace RecoveRx
             {
                 // The lock call comes before the slot checks. Because cardInfo is passed by ref,
                 // the checks below read whatever the call leaves behind, which may be a different
-                // array. Only a return of 1 counts as success; any other value takes the error
-                // branch.
+                // array. Only a return of CARD_LockOn counts as success; any other value takes the
+                // error branch.
                 int ret = CardLock.SetPwdToLockDevice(ref cardInfo, passwordTextBox.Text);
 
-                // The result is shown only when slot 0 is neither in state 2 nor bound to a
+                // The result is shown only when slot 0 is neither in state CARD_IN nor bound to a
                 // physical drive. A null and an empty drive string both count as no drive. If slot
-                // 0 is in state 2 or has a drive, no branch below changes the images, buttons or
-                // message, and only the boxes are cleared.
-                if (cardInfo[0].state != 2 && (cardInfo[0].physicalDrive == "" || cardInfo[0].physicalDrive == null))
+                // 0 is in state CARD_IN or has a drive, no branch below changes the images, buttons
+                // or message, and only the boxes are cleared.
+                if (cardInfo[0].state != CARD_IN && (cardInfo[0].physicalDrive == "" || cardInfo[0].physicalDrive == null))
                 {
                     // Slot 1 is tested before slot 2, so when both qualify only the slot 1 branch
-                    // runs. A slot qualifies by being in state 2 or by having a non-empty drive,
+                    // runs. A slot qualifies by being in state CARD_IN or by a non-empty drive,
                     // and either one is enough. If neither slot qualifies, no result is shown.
-                    if (cardInfo[1].state == 2 || (cardInfo[1].physicalDrive != "" && cardInfo[1].physicalDrive != null))
+                    if (cardInfo[1].state == CARD_IN || (cardInfo[1].physicalDrive != "" && cardInfo[1].physicalDrive != null))
                     {
                         // ret comes from the single lock call made before the slot checks. Both
                         // slot branches report that same outcome; there is no separate call per
                         // slot.
-                        if (ret == 1)
+                        if (ret == CARD_LockOn)
                         {
                             // Invoke waits until the delegate has run. Each update therefore
                             // finishes before the next one starts, and the screen changes in the
@@ -331,12 +331,12 @@ namespace RecoveRx
                                                                 , null);
                         }
                     }
-                    else if (cardInfo[2].state == 2 || (cardInfo[2].physicalDrive != "" && cardInfo[2].physicalDrive != null))
+                    else if (cardInfo[2].state == CARD_IN || (cardInfo[2].physicalDrive != "" && cardInfo[2].physicalDrive != null))
                     {
                         // The slot 2 branch runs only when slot 1 does not qualify. Its success
                         // and failure updates are the same as those for slot 1, and the two must
                         // be kept in step when either one changes.
-                        if (ret == 1)
+                        if (ret == CARD_LockOn)
                         {
                             // Same success updates as the slot 1 branch: lock image shown, lock
                             // button hidden, unlock button visible but disabled.

@@ -508,19 +508,19 @@ namespace RecoveRx
                 isOptimizedFormat = false;
             }
 
-            // The card type codes are 0 for SD, 1 for CF and 4 for SJ. If none of these radio
-            // buttons is checked, formatCardType keeps whatever value it had before.
+            // If none of these radio buttons is checked, formatCardType keeps whatever value it had
+            // before.
             if(SDRadioButton.IsChecked == true)
             {
-                formatCardType = 0;
+                formatCardType = SD_CARD;
             }
             else if (CFRadioButton.IsChecked == true)
             {
-                formatCardType = 1;
+                formatCardType = CF_CARD;
             }
             else if (SJRadioButton.IsChecked == true)
             {
-                formatCardType = 4;
+                formatCardType = StoreJet;
             }
             FormatUISetting(false);
             FormatInfoLabel.Visibility = System.Windows.Visibility.Hidden;
