@@ -74,10 +74,10 @@ namespace RecoveRx
                 int nStart = strPNPDeviceId.IndexOf("REV_", 0);
                 if (nStart > 0)
                 {
-                    int nTemp = strPNPDeviceId.IndexOf("\\", nStart);
+                    int nEnd = strPNPDeviceId.IndexOf("\\", nStart);
                     // The revision text runs from just after "REV_" to the next backslash, for
                     // example "TS30" from "...REV_TS30\\...".
-                    string strVerTemp = strPNPDeviceId.Substring(nStart + 4, nTemp - nStart - 4);
+                    string strVerTemp = strPNPDeviceId.Substring(nStart + 4, nEnd - nStart - 4);
                     int nRevTemp = 0;
                     try
                     {
@@ -424,7 +424,7 @@ namespace RecoveRx
             }
             else if (((cardInfo[1].physicalDrive != null && cardInfo[1].physicalDrive != "") || (cardInfo[2].physicalDrive != null && cardInfo[2].physicalDrive != "")))
             {
-                string strtemp = "";
+                string strPhysicalDrive = "";
                 byte[] cdb = new byte[16];
                 byte[] DataBuffer = new byte[512];
 
@@ -436,7 +436,7 @@ namespace RecoveRx
                 {
                     if ((cardInfo[i].physicalDrive != "" && cardInfo[i].physicalDrive != null))
                     {
-                        strtemp = cardInfo[i].physicalDrive;
+                        strPhysicalDrive = cardInfo[i].physicalDrive;
                         break;
                     }
                 }
@@ -449,7 +449,7 @@ namespace RecoveRx
                 {
                     DataBuffer[2 + i] = PWDBytes[i];
                 }
-                IntPtr hDevice = ATAClass.CreateFile(strtemp,
+                IntPtr hDevice = ATAClass.CreateFile(strPhysicalDrive,
                                                  ATAClass.EFileAccess.GenericRead | ATAClass.EFileAccess.GenericWrite,
                                                  ATAClass.EFileShare.Read | ATAClass.EFileShare.Write,
                                                  IntPtr.Zero,
@@ -539,7 +539,7 @@ namespace RecoveRx
             }
             else if (((cardInfo[1].physicalDrive != null && cardInfo[1].physicalDrive != "") || (cardInfo[2].physicalDrive != null && cardInfo[2].physicalDrive != "")))
             {
-                string strtemp = "";
+                string strPhysicalDrive = "";
                 cdb[0] = 0xF5;    // SCSI_ATA
                 cdb[1] = 0x42;
 
@@ -548,7 +548,7 @@ namespace RecoveRx
                 {
                     if ((cardInfo[i].physicalDrive != "" && cardInfo[i].physicalDrive != null))
                     {
-                        strtemp = cardInfo[i].physicalDrive;
+                        strPhysicalDrive = cardInfo[i].physicalDrive;
                         break;
                     }
                 }
@@ -559,7 +559,7 @@ namespace RecoveRx
                 {
                     DataBuffer[2 + i] = PWDBytes[i];
                 }
-                IntPtr hDevice = ATAClass.CreateFile(strtemp,
+                IntPtr hDevice = ATAClass.CreateFile(strPhysicalDrive,
                                                  ATAClass.EFileAccess.GenericRead | ATAClass.EFileAccess.GenericWrite,
                                                  ATAClass.EFileShare.Read | ATAClass.EFileShare.Write,
                                                  IntPtr.Zero,

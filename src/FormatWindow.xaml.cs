@@ -24,7 +24,7 @@ namespace RecoveRx
             FormatInfoTextBox.Text = language.For_fastInfo + "\n\n" + language.For_completeInfo;
         }
 
-        private void MetroWindow_Loaded_1(object sender, RoutedEventArgs e)
+        private void MetroWindow_Loaded(object sender, RoutedEventArgs e)
         {
             // ActualWidth and ActualHeight are only known after layout, which is why centring
             // waits until Loaded. For example, an owner at 100 with width 800 and a dialog 300
@@ -33,7 +33,7 @@ namespace RecoveRx
             this.Top = parent.Top + ((parent.Height - this.ActualHeight) / 2);
         }
 
-        private void Button_Click_1(object sender, RoutedEventArgs e)
+        private void OkButton_Click(object sender, RoutedEventArgs e)
         {
             this.Close();
         }

@@ -23,22 +23,22 @@ namespace RecoveRx
     {
         /// <summary>
         /// Runs after the card-lock scan worker finishes. It picks one screen state from the
-        /// worker's result: 1 gives the card prompt, 2 or more checks the reader slots, and 0 or
-        /// less gives the RDF8 screen. Every branch sets the same set of images, buttons and
-        /// password fields, so no state is left over from an earlier scan.
+        /// worker's result: CARD_READER_IN alone gives the card prompt, CARD_IN or more checks the
+        /// reader slots, and 0 or less gives the RDF8 screen. Every branch sets the same set of
+        /// images, buttons and password fields, so no state is left over from an earlier scan.
         /// </summary>
         void CardLock_Scan_Worker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            int count;
+            int readerFlags;
             Language language = new Language();
 
             // e.Result must be a boxed int. A null or non-int result throws here. If the worker
             // failed, reading Result rethrows its error.
-            count = (int)(e.Result);
+            readerFlags = (int)(e.Result);
 
-            // Exactly 1 means the card prompt: only the plain SD image is shown, and no lock or
-            // password controls.
-            if(count == 1)
+            // Exactly CARD_READER_IN means the card prompt: only the plain SD image is shown, and
+            // no lock or password controls.
+            if(readerFlags == CARD_READER_IN)
             {
 
               // message prompt
@@ -75,23 +75,23 @@ namespace RecoveRx
               // Returns so that none of the multi-card checks below run.
               return;
             }
-            else if(count >= 2)
+            else if(readerFlags >= CARD_IN)
             {
                 // Counts the slots that report a physical drive. Slots with a null or empty
                 // physicalDrive are not counted.
-                int CFcount = 0;
+                int cardCount = 0;
 
 
                 // Walks the whole cardInfo array. The checks below read indices 0, 1 and 2
                 // directly, so the array needs at least three entries.
                 for (int i = 0; i < cardInfo.Length; i++ )
                 {
-                    if(cardInfo[i].physicalDrive != "" && cardInfo[i].physicalDrive != null) CFcount++;
+                    if(cardInfo[i].physicalDrive != "" && cardInfo[i].physicalDrive != null) cardCount++;
                 }
 
                 // Two or more slots with a drive fall through to the else branch, which shows the
-                // "one card only" error. For example, drives in slots 0 and 2 give CFcount 2.
-                if (CFcount <= 1)
+                // "one card only" error. For example, drives in slots 0 and 2 give cardCount 2.
+                if (cardCount <= 1)
                 {
                     // COMPACT card is only one
                     if (cardInfo[0].state == CARD_IN || cardInfo[0].physicalDrive != "" && cardInfo[0].physicalDrive != null)
@@ -140,11 +140,11 @@ namespace RecoveRx
                         // cardInfo is passed by ref, so GetSDCardStatus may update the slot
                         // entries. The result is compared against the SwitchLock values. swlFail
                         // matches neither branch, so the screen stays as set before this call.
-                        int SwithLock = CardLock.GetSDCardStatus(ref cardInfo);
+                        int sdLockState = CardLock.GetSDCardStatus(ref cardInfo);
 
                         // A locked card shows the unlock path: the lock image, the unlock button
                         // and a single password field.
-                        if (SwithLock == (int)SwitchLock.swlLock)
+                        if (sdLockState == (int)SwitchLock.swlLock)
                         {
                             // message prompt
                             Dispatcher.Invoke(DispatcherPriority.Background, new Action(delegate() { messageLabel.Content = language.Lock_PW2Unlock; }));
@@ -187,7 +187,7 @@ namespace RecoveRx
                             /****************************************************************/
                             return;
                         }
-                        else if (SwithLock == (int)SwitchLock.swlUnlock)
+                        else if (sdLockState == (int)SwitchLock.swlUnlock)
                         {
                             ShowUnlockedCard();
                             return;
@@ -242,7 +242,7 @@ namespace RecoveRx
 
                 //Check SD card state
                 Dispatcher.Invoke(DispatcherPriority.Background, new Action(delegate() { SDImage.Visibility = Visibility.Hidden; }));
-                // This branch handles any count of 0 or less, and it shows only the RDF8 image.
+                // This branch handles any result of 0 or less, and it shows only the RDF8 image.
                 Dispatcher.Invoke(DispatcherPriority.Background, new Action(delegate() { SDLockImage.Visibility = Visibility.Hidden; }));
                 Dispatcher.Invoke(DispatcherPriority.Background, new Action(delegate() { SDUnlockImage.Visibility = Visibility.Hidden; }));
                 Dispatcher.Invoke(DispatcherPriority.Background, new Action(delegate() { ErrorImage.Visibility = Visibility.Hidden; }));

@@ -16,7 +16,7 @@ namespace RecoveRx
     {
         #region < Device Detect >
         /// <summary>
-        /// Handles device arrival and removal events. Only the tab shown (TabIndex 0, 1 or 2)
+        /// Handles device arrival and removal events. Only the tab shown (mainTabIndex 0, 1 or 2)
         /// decides which worker runs or which screen is reset, and a worker already busy is never
         /// started a second time.
         /// </summary>
@@ -24,14 +24,14 @@ namespace RecoveRx
         {
             // The event carries the affected device as its "TargetInstance" property. When that
             // property is missing, nothing below runs.
-            PropertyData u_pdDriveToBeMounted = e.NewEvent.Properties["TargetInstance"];
+            PropertyData targetInstance = e.NewEvent.Properties["TargetInstance"];
             Language language = new Language();
             
-            if (u_pdDriveToBeMounted != null)
+            if (targetInstance != null)
             {
                 // The card lock tab polls with dispatcherTimer, so it stops the disk label timer
                 // and makes sure the poll timer is running.
-                if (!CardLock_Scan_Worker.IsBusy && TabIndex == 2)
+                if (!CardLock_Scan_Worker.IsBusy && mainTabIndex == 2)
                 {
                     CardLock_Scan_Worker.RunWorkerAsync();
                     if (diskLabelTimer.IsEnabled)
@@ -47,7 +47,7 @@ namespace RecoveRx
 
                 // The recovery tab needs neither timer while it rescans, so both are stopped
                 // before the scan worker starts.
-                if (!Recovery_Scan_Worker.IsBusy && TabIndex == 0)
+                if (!Recovery_Scan_Worker.IsBusy && mainTabIndex == 0)
                 {
                     if (diskLabelTimer.IsEnabled)
                     {
@@ -64,7 +64,7 @@ namespace RecoveRx
                 // This branch resets the format tab on any device event, arrival or removal, then
                 // returns. Because of that return, the removal check below runs only when
                 // FormatWorker is busy.
-                if (!FormatWorker.IsBusy && 1 == TabIndex)
+                if (!FormatWorker.IsBusy && 1 == mainTabIndex)
                 {
                     if (dispatcherTimer.IsEnabled)
                     {
@@ -208,7 +208,7 @@ namespace RecoveRx
 
                 // This branch is reached on the format tab only while a format is running. It
                 // checks whether the drive being formatted has gone away.
-                if (e.NewEvent.ClassPath.ClassName == "__InstanceDeletionEvent" && TabIndex == 1)
+                if (e.NewEvent.ClassPath.ClassName == "__InstanceDeletionEvent" && mainTabIndex == 1)
                 {
                     // The device is assumed removed until a drive letter matching DiskPathCheck is
                     // found. The check compares only the first character of the drive name, for
@@ -379,7 +379,7 @@ namespace RecoveRx
         {
             if (e.OriginalSource == MainTabControl)
             {
-                TabIndex = MainTabControl.SelectedIndex;
+                mainTabIndex = MainTabControl.SelectedIndex;
                 if (IsLoaded)
                 {
                     StartTabWork();
@@ -398,7 +398,7 @@ namespace RecoveRx
         /// </summary>
         private void StartTabWork()
         {
-            if (TabIndex == 0)
+            if (mainTabIndex == 0)
             {
                 diskLabelTimer.Stop();
                 dispatcherTimer.Stop();
@@ -407,13 +407,13 @@ namespace RecoveRx
                     Recovery_Scan_Worker.RunWorkerAsync();
                 }
             }
-            else if (TabIndex == 1)
+            else if (mainTabIndex == 1)
             {
                 dispatcherTimer.Stop();
                 diskLabelTimer.Start();
                 GetUSBStorage();
             }
-            else if (TabIndex == 2)
+            else if (mainTabIndex == 2)
             {
                 diskLabelTimer.Stop();
                 dispatcherTimer.Start();

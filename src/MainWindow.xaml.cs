@@ -131,7 +131,7 @@ namespace RecoveRx
         private int formatCardType;
 
         //For Main Tab
-        private int TabIndex;
+        private int mainTabIndex;
         #endregion
 
         #region [ Format ]
