@@ -477,7 +477,6 @@ namespace RecoveRx
         /// </summary>
         public static int SetPwdToResetDevice(ref CardInfo[] cardInfo, string PWD)
         {
-            int nRet = 0;
             byte[] cdb = new byte[16];
             byte[] DataBuffer = new byte[512];
             byte[] Sense = new byte[32];
@@ -532,8 +531,7 @@ namespace RecoveRx
                 ATAClass.CloseHandle(hDevice);
                 if (bReady)
                 {
-                    nRet = GetCFCardStatus(ref cardInfo);
-                    return nRet;
+                    return GetCFCardStatus(ref cardInfo);
                 }
                 return -1;
             }
@@ -571,9 +569,7 @@ namespace RecoveRx
                 ATAClass.CloseHandle(hDevice);
 
                 // The result comes from a fresh status read of slot 1 after the command.
-                nRet = GetSDCardStatus(ref cardInfo);
-
-                return nRet;
+                return GetSDCardStatus(ref cardInfo);
             }
             else
             {

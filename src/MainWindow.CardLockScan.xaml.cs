@@ -29,12 +29,11 @@ namespace RecoveRx
         /// </summary>
         void CardLock_Scan_Worker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            int readerFlags;
             Language language = new Language();
 
             // e.Result must be a boxed int. A null or non-int result throws here. If the worker
             // failed, reading Result rethrows its error.
-            readerFlags = (int)(e.Result);
+            int readerFlags = (int)e.Result;
 
             // Exactly CARD_READER_IN means the card prompt: only the plain SD image is shown, and
             // no lock or password controls.

@@ -281,8 +281,8 @@ namespace RecoveRx
             }
             catch
             {
-                MessageBoxResult result = System.Windows.MessageBox.Show(LanguageClass.Rec_fileTypeError, LanguageClass.Main_warning,
-                                                            MessageBoxButton.OK, MessageBoxImage.Exclamation);
+                System.Windows.MessageBox.Show(LanguageClass.Rec_fileTypeError, LanguageClass.Main_warning,
+                            MessageBoxButton.OK, MessageBoxImage.Exclamation);
             }
         }
 

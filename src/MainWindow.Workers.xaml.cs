@@ -568,11 +568,10 @@ namespace RecoveRx
         /// </summary>
         private void FormatWorker_DoWork(object sender, DoWorkEventArgs e)
         {
-            string[] cmdValue = new string[2];
-            cmdValue = (string[])e.Argument;
+            string[] cmdValue = (string[])e.Argument;
             // FormatMain's result is unboxed as a bool in RunWorkerCompleted. If DoWork throws,
             // e.Error is set there and the format counts as failed.
-            e.Result = FormatMain((string)cmdValue[0], (string)cmdValue[1]);
+            e.Result = FormatMain(cmdValue[0], cmdValue[1]);
         }
 
         /// <summary>
@@ -752,8 +751,7 @@ namespace RecoveRx
         /// </summary>
         private void CardLock_Scan_Worker_DoWork(object sender, DoWorkEventArgs e)
         {
-            int ret = CardLock.CheckCardReaderIn(ref cardInfo);
-            e.Result = ret;
+            e.Result = CardLock.CheckCardReaderIn(ref cardInfo);
         }
         #endregion
     }
