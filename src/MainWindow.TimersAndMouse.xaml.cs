@@ -289,12 +289,10 @@ namespace RecoveRx
 
         private void AboutButton_Click(object sender, RoutedEventArgs e)
         {
-            #region Zarea
             // Opened modally with this window as owner, so the main window waits until it is
             // closed.
             AboutWindow aboutWindow = new AboutWindow(this);
             aboutWindow.ShowDialog();
-            #endregion
         }
 
         private void AboutButton_MouseEnter(object sender, MouseEventArgs e)
