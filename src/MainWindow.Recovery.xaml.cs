@@ -548,9 +548,9 @@ namespace RecoveRx
             FSLabel.Content = volume.fileSystem;
             sizeLabel.Visibility = Visibility.Visible;
             FSLabel.Visibility = Visibility.Visible;
-            Grid2.Visibility = Visibility.Visible;
-            Grid3.Visibility = Visibility.Visible;
-            Grid4.Visibility = Visibility.Visible;
+            CardTypeGrid.Visibility = Visibility.Visible;
+            VolumeLabelGrid.Visibility = Visibility.Visible;
+            FormatTypeGrid.Visibility = Visibility.Visible;
             formatButton.Visibility = Visibility.Visible;
             FormatUISetting(true);
         }

@@ -468,7 +468,7 @@ namespace RecoveRx
             }
         }
 
-        private void Grid2_MouseEnter(object sender, MouseEventArgs e)
+        private void CardTypeGrid_MouseEnter(object sender, MouseEventArgs e)
         {
         }
 

@@ -102,21 +102,21 @@ namespace RecoveRx
                     base.Dispatcher.Invoke(DispatcherPriority.Background,
                     new DispatcherOperationCallback(delegate
                     {
-                        Grid2.Visibility = Visibility.Hidden;
+                        CardTypeGrid.Visibility = Visibility.Hidden;
                         return null;
                     }), null);
 
                     base.Dispatcher.Invoke(DispatcherPriority.Background,
                     new DispatcherOperationCallback(delegate
                     {
-                        Grid3.Visibility = Visibility.Hidden;
+                        VolumeLabelGrid.Visibility = Visibility.Hidden;
                         return null;
                     }), null);
 
                     base.Dispatcher.Invoke(DispatcherPriority.Background,
                     new DispatcherOperationCallback(delegate
                     {
-                        Grid4.Visibility = Visibility.Hidden;
+                        FormatTypeGrid.Visibility = Visibility.Hidden;
                         return null;
                     }), null);
 
@@ -263,21 +263,21 @@ namespace RecoveRx
                         base.Dispatcher.Invoke(DispatcherPriority.Background,
                         new DispatcherOperationCallback(delegate
                         {
-                            Grid2.Visibility = Visibility.Hidden;
+                            CardTypeGrid.Visibility = Visibility.Hidden;
                             return null;
                         }), null);
 
                         base.Dispatcher.Invoke(DispatcherPriority.Background,
                         new DispatcherOperationCallback(delegate
                         {
-                            Grid3.Visibility = Visibility.Hidden;
+                            VolumeLabelGrid.Visibility = Visibility.Hidden;
                             return null;
                         }), null);
 
                         base.Dispatcher.Invoke(DispatcherPriority.Background,
                         new DispatcherOperationCallback(delegate
                         {
-                            Grid4.Visibility = Visibility.Hidden;
+                            FormatTypeGrid.Visibility = Visibility.Hidden;
                             return null;
                         }), null);
 
@@ -593,9 +593,9 @@ namespace RecoveRx
             }
             isFormatting = false;
             FormatUISetting(true);
-            Grid2.Visibility = Visibility.Hidden;
-            Grid3.Visibility = Visibility.Hidden;
-            Grid4.Visibility = Visibility.Hidden;
+            CardTypeGrid.Visibility = Visibility.Hidden;
+            VolumeLabelGrid.Visibility = Visibility.Hidden;
+            FormatTypeGrid.Visibility = Visibility.Hidden;
             formatButton.Visibility = Visibility.Hidden;
 
             // After a successful format the disk choice stays locked. After a failure it is
@@ -617,9 +617,9 @@ namespace RecoveRx
         private void FormatUISetting(bool enable)
         {
             DiskComboBox.IsEnabled = enable;
-            Grid2.IsEnabled = enable;
-            Grid3.IsEnabled = enable;
-            Grid4.IsEnabled = enable;
+            CardTypeGrid.IsEnabled = enable;
+            VolumeLabelGrid.IsEnabled = enable;
+            FormatTypeGrid.IsEnabled = enable;
             formatButton.IsEnabled = enable;
             RecoverTabItem.IsEnabled = enable;
             CardLockTabItem.IsEnabled = enable;
