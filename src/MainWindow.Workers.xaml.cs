@@ -29,7 +29,7 @@ namespace RecoveRx
             
             if (targetInstance != null)
             {
-                // The card lock tab polls with dispatcherTimer, so it stops the disk label timer
+                // The card lock tab polls with passwordCheckTimer, so it stops the disk label timer
                 // and makes sure the poll timer is running.
                 if (!CardLock_Scan_Worker.IsBusy && mainTabIndex == 2)
                 {
@@ -39,9 +39,9 @@ namespace RecoveRx
                         diskLabelTimer.Stop();
                     }
                     
-                    if (!dispatcherTimer.IsEnabled)
+                    if (!passwordCheckTimer.IsEnabled)
                     {
-                        dispatcherTimer.Start();
+                        passwordCheckTimer.Start();
                     }
                 }
 
@@ -54,9 +54,9 @@ namespace RecoveRx
                         diskLabelTimer.Stop();
                     }
 
-                    if (dispatcherTimer.IsEnabled)
+                    if (passwordCheckTimer.IsEnabled)
                     {
-                        dispatcherTimer.Stop();
+                        passwordCheckTimer.Stop();
                     }
                     Recovery_Scan_Worker.RunWorkerAsync();
                 }
@@ -66,9 +66,9 @@ namespace RecoveRx
                 // FormatWorker is busy.
                 if (!FormatWorker.IsBusy && 1 == mainTabIndex)
                 {
-                    if (dispatcherTimer.IsEnabled)
+                    if (passwordCheckTimer.IsEnabled)
                     {
-                        dispatcherTimer.Stop();
+                        passwordCheckTimer.Stop();
                     }
                     
                     if (!diskLabelTimer.IsEnabled)
@@ -229,9 +229,9 @@ namespace RecoveRx
                     // label.
                     if (bForceOffDevice)
                     {
-                        if (dispatcherTimer.IsEnabled)
+                        if (passwordCheckTimer.IsEnabled)
                         {
-                            dispatcherTimer.Stop();
+                            passwordCheckTimer.Stop();
                         }
 
                         if (!diskLabelTimer.IsEnabled)
@@ -401,7 +401,7 @@ namespace RecoveRx
             if (mainTabIndex == 0)
             {
                 diskLabelTimer.Stop();
-                dispatcherTimer.Stop();
+                passwordCheckTimer.Stop();
                 if (!Recovery_Scan_Worker.IsBusy)
                 {
                     Recovery_Scan_Worker.RunWorkerAsync();
@@ -409,14 +409,14 @@ namespace RecoveRx
             }
             else if (mainTabIndex == 1)
             {
-                dispatcherTimer.Stop();
+                passwordCheckTimer.Stop();
                 diskLabelTimer.Start();
                 GetUSBStorage();
             }
             else if (mainTabIndex == 2)
             {
                 diskLabelTimer.Stop();
-                dispatcherTimer.Start();
+                passwordCheckTimer.Start();
                 if (!CardLock_Scan_Worker.IsBusy)
                 {
                     CardLock_Scan_Worker.RunWorkerAsync();

@@ -89,7 +89,7 @@ namespace RecoveRx
         /// them.
         /// </summary>
         private string PW = "", ComPW = "";
-        private DispatcherTimer dispatcherTimer = new DispatcherTimer();
+        private DispatcherTimer passwordCheckTimer = new DispatcherTimer();
         #endregion
 
         #region [ Format ]
@@ -201,10 +201,10 @@ namespace RecoveRx
             Recovery_Scan_Worker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(Recovery_Scan_Worker_RunWorkerCompleted);
 
             // DispatcherTimer for password check
-            dispatcherTimer.Tick += new EventHandler(passwordCheckTimer_Tick);
+            passwordCheckTimer.Tick += new EventHandler(passwordCheckTimer_Tick);
             // All four DispatcherTimers tick every second on the UI thread. They are only created
             // here and are not started.
-            dispatcherTimer.Interval = new TimeSpan(0, 0, 1);
+            passwordCheckTimer.Interval = new TimeSpan(0, 0, 1);
 
             // Disk Label check Timer
             diskLabelTimer.Tick += new EventHandler(CheckDiskLabelTimer_Tick);
